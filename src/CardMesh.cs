@@ -25,8 +25,8 @@ public class CardMesh : MonoBehaviour
 	private static int[] triangles = new int[]
 	{
 		0,
-		1,
 		2,
+		1,
 		3,
 		4,
 		5

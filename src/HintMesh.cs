@@ -31,8 +31,8 @@ public class HintMesh : MonoBehaviour
 		mesh.triangles = new int[]
 		{
 			0,
-			1,
 			2,
+			1,
 			3,
 			4,
 			5

@@ -36,6 +36,21 @@ public class PuzzleTests
 		Assert.Equal(y, card.transform.position.y, 3);
 	}
 
+	/// <summary>
+	/// Seen from the camera at -z, both triangles of the quad wind clockwise, so back-face culling keeps them.
+	/// </summary>
+	private static void AssertFacesTheCamera(Component quad)
+	{
+		Mesh mesh = quad.GetComponent<MeshFilter>().mesh;
+		for (int t = 0; t < mesh.triangles.Length; t += 3)
+		{
+			Vector3 a = mesh.vertices[mesh.triangles[t]];
+			Vector3 b = mesh.vertices[mesh.triangles[t + 1]];
+			Vector3 c = mesh.vertices[mesh.triangles[t + 2]];
+			Assert.True((b.x - a.x) * (c.y - a.y) - (b.y - a.y) * (c.x - a.x) < 0f);
+		}
+	}
+
 	[Fact]
 	public void StartDealsCardsWhoseNeighboursShareNumbers()
 	{
@@ -60,6 +75,8 @@ public class PuzzleTests
 		Material hint = Host.game.hint.GetComponent<MeshRenderer>().material;
 		Assert.Equal(GameSettings.hintTransparency, hint.color.a);
 		Assert.Equal(1f, Host.game.images[0].color.a);
+		PuzzleTests.AssertFacesTheCamera(PuzzleTests.CardOf(0, 0).cardMesh);
+		PuzzleTests.AssertFacesTheCamera(Host.game.hint);
 	}
 
 	[Fact]
