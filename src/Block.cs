@@ -46,8 +46,8 @@ public class Block : MonoBehaviour
 		{
 			// Bounds hold centres, so the background is widened by one card: a single card at
 			// (2,3) of size (1,1) gives position (1.5,2.5) and scale (1,1).
-			this.blockBackground.transform.position = (Vector3)(this.blockPosMin - this.cardManager.cardSizeHalf);
-			this.blockBackground.transform.localScale = (Vector3)(this.blockPosMax - this.blockPosMin + this.cardManager.cardSize);
+			this.blockBackground.transform.position = this.blockPosMin - this.cardManager.cardSizeHalf;
+			this.blockBackground.transform.localScale = this.blockPosMax - this.blockPosMin + this.cardManager.cardSize;
 		}
 	}
 
@@ -194,7 +194,7 @@ public class Block : MonoBehaviour
 				{
 					// The target lies one card size away from the other card, opposite to the
 					// contact side; contact (1,0) puts this card one width to its left.
-					Vector3 target = otherCard.transform.position + new Vector3((float)(-(float)contactX) * this.cardManager.cardSize.x, (float)(-(float)contactY) * this.cardManager.cardSize.y, 0f);
+					Vector3 target = otherCard.transform.position + new Vector3(-contactX * this.cardManager.cardSize.x, -contactY * this.cardManager.cardSize.y, 0f);
 					shift = target - card.transform.position;
 					Card movingCard = card.block.firstCard;
 					int movingIterations = 0;
@@ -213,7 +213,7 @@ public class Block : MonoBehaviour
 				}
 				else
 				{
-					Vector3 otherTarget = card.transform.position + new Vector3((float)contactX * this.cardManager.cardSize.x, (float)contactY * this.cardManager.cardSize.y, 0f);
+					Vector3 otherTarget = card.transform.position + new Vector3(contactX * this.cardManager.cardSize.x, contactY * this.cardManager.cardSize.y, 0f);
 					shift = otherTarget - otherCard.transform.position;
 					Card otherMovingCard = otherCard.block.firstCard;
 					int otherIterations = 0;
@@ -310,10 +310,10 @@ public class Block : MonoBehaviour
 		Vector2 pivot2D = new Vector2(pivot.x, pivot.y);
 		Vector2 relative = this.blockPosMin - pivot2D;
 		// Maps (x,y) to (mx·y, my·x); clockwise (1,-1) turns (1,0) into (0,-1).
-		Vector2 rotated = new Vector2((float)rotationMultiplierX * relative.y, (float)rotationMultiplierY * relative.x);
+		Vector2 rotated = new Vector2(rotationMultiplierX * relative.y, rotationMultiplierY * relative.x);
 		Vector2 cornerA = pivot2D + rotated;
 		relative = this.blockPosMax - pivot2D;
-		rotated = new Vector3((float)rotationMultiplierX * relative.y, (float)rotationMultiplierY * relative.x);
+		rotated = new Vector2(rotationMultiplierX * relative.y, rotationMultiplierY * relative.x);
 		Vector2 cornerB = pivot2D + rotated;
 		// Rotation can swap which corner is smaller, so min and max are taken again.
 		this.blockPosMin = this.Min(cornerA, cornerB);

@@ -338,7 +338,7 @@ public class Card : MonoBehaviour
 		int multiplierX = GameSettings.clockwiseRotation ? 1 : -1;
 		int multiplierY = GameSettings.clockwiseRotation ? -1 : 1;
 		// The pending motion is rotated too, so an animation in progress turns with the card.
-		this.motionVector = new Vector3((float)multiplierX * this.motionVector.y, (float)multiplierY * this.motionVector.x, this.motionVector.z);
+		this.motionVector = new Vector3(multiplierX * this.motionVector.y, multiplierY * this.motionVector.x, this.motionVector.z);
 		bool clockwiseRotation = GameSettings.clockwiseRotation;
 		if (clockwiseRotation)
 		{
@@ -379,7 +379,7 @@ public class Card : MonoBehaviour
 	public void RotateAround(Vector3 pivot, Vector3 offset, int rotationMultiplierX, int rotationMultiplierY)
 	{
 		Vector3 relative = base.transform.position - pivot;
-		Vector3 rotated = new Vector3((float)rotationMultiplierX * relative.y, (float)rotationMultiplierY * relative.x, relative.z);
+		Vector3 rotated = new Vector3(rotationMultiplierX * relative.y, rotationMultiplierY * relative.x, relative.z);
 		base.transform.position += rotated - relative + offset;
 		this.isGridCellNeedUpdate = true;
 		this.Rotate();

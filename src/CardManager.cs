@@ -21,7 +21,7 @@ public class CardManager : MonoBehaviour
 		this.cardSizeHalf = this.cardSize * 0.5f;
 		this.cardActiveArea = this.cardSize * 0.25f;
 		// The level holds 2·countX by 2·countY card places; its bounds are their centres.
-		this.levelPositionMax = new Vector2((float)(2 * countX - 1) * this.cardSize.x, (float)(2 * countY - 1) * this.cardSize.y);
+		this.levelPositionMax = new Vector2((2 * countX - 1) * this.cardSize.x, (2 * countY - 1) * this.cardSize.y);
 		this.gridFirst = new Card[2 * countX, 2 * countY];
 		this.gridLast = new Card[2 * countX, 2 * countY];
 		this.BlocksCount = countX * countY;

@@ -19,7 +19,7 @@ public class Game : MonoBehaviour
 		bool keepAspect = !GameSettings.forceNxN;
 		if (keepAspect)
 		{
-			countY = Mathf.Max(1, Mathf.RoundToInt((float)countX * (float)picture.mainTexture.height / (float)picture.mainTexture.width));
+			countY = Mathf.Max(1, Mathf.RoundToInt((float)countX * picture.mainTexture.height / picture.mainTexture.width));
 		}
 		this.cardManager.Init(countX, countY, this.font.Length);
 		Vector2 cardSize = this.cardManager.cardSize;
@@ -28,7 +28,7 @@ public class Game : MonoBehaviour
 		{
 			for (int i = 0; i < countX; i++)
 			{
-				places.Add(new Vector3((float)(2 * i) * cardSize.x, (float)(2 * j) * cardSize.y, 0f));
+				places.Add(new Vector3(2 * i * cardSize.x, 2 * j * cardSize.y, 0f));
 			}
 		}
 		bool shuffle = GameSettings.shuffle;
@@ -54,7 +54,7 @@ public class Game : MonoBehaviour
 					card.transform.position = new Vector3(Random.Range(this.cardManager.levelPositionMin.x, this.cardManager.levelPositionMax.x), Random.Range(this.cardManager.levelPositionMin.y, this.cardManager.levelPositionMax.y), 0f);
 				}
 				card.Init(this, i, j);
-				card.cardMesh.Init(picture, (float)i / (float)countX, (float)j / (float)countY, (float)(i + 1) / (float)countX, (float)(j + 1) / (float)countY);
+				card.cardMesh.Init(picture, (float)i / countX, (float)j / countY, (float)(i + 1) / countX, (float)(j + 1) / countY);
 				card.cardMesh.gameObject.SetActive(GameSettings.showCardTexture);
 				foreach (CardNumber number in new CardNumber[] { card.left, card.right, card.top, card.bottom })
 				{
@@ -81,7 +81,7 @@ public class Game : MonoBehaviour
 			this.hint.Init(hintMaterial, 0f, 0f, 1f, 1f);
 			Vector2 centre = (this.cardManager.levelPositionMin + this.cardManager.levelPositionMax) * 0.5f;
 			this.hint.transform.position = new Vector3(centre.x, centre.y, 1f);
-			this.hint.transform.localScale = new Vector3((float)countX * cardSize.x, (float)countY * cardSize.y, 1f);
+			this.hint.transform.localScale = new Vector3(countX * cardSize.x, countY * cardSize.y, 1f);
 		}
 	}
 
