@@ -143,9 +143,8 @@ public class Card : MonoBehaviour
 		cardOtherContact = null;
 		contactX = 0;
 		contactY = 0;
-		Card card = this;
 		// Cards still moving, or with every side taken, are not tested.
-		bool skip = card.motion || card.freeSides == 0;
+		bool skip = this.motion || this.freeSides == 0;
 		bool result;
 		if (skip)
 		{
@@ -153,8 +152,8 @@ public class Card : MonoBehaviour
 		}
 		else
 		{
-			float x = card.transform.position.x;
-			float y = card.transform.position.y;
+			float x = base.transform.position.x;
+			float y = base.transform.position.y;
 			float minX = x - this.cardManager.cardSizeHalf.x;
 			float minY = y - this.cardManager.cardSizeHalf.y;
 			float maxX = x + this.cardManager.cardSizeHalf.x;
@@ -173,7 +172,7 @@ public class Card : MonoBehaviour
 					{
 						for (Card other = this.cardManager.gridFirst[neighbourX, neighbourY]; other; other = other.nextCardGrid)
 						{
-							bool ignore = (other.block == card.block && !checkMyBlock) || (other.block != card.block && checkMyBlock) || other.freeSides == 0;
+							bool ignore = (other.block == this.block && !checkMyBlock) || (other.block != this.block && checkMyBlock) || other.freeSides == 0;
 							if (!ignore)
 							{
 								float otherX = other.transform.position.x;
@@ -189,42 +188,42 @@ public class Card : MonoBehaviour
 								// Sides are tried right, left, bottom, top; one pair links on at
 								// most one side per pass. Edges must be within cardActiveArea and
 								// numbers equal.
-								bool rightContact = !card.right.cardConnected && overlapY && other.left.Value == card.right.Value && Mathf.Abs(otherMinX - maxX) < this.cardManager.cardActiveArea.x;
+								bool rightContact = !this.right.cardConnected && overlapY && other.left.Value == this.right.Value && Mathf.Abs(otherMinX - maxX) < this.cardManager.cardActiveArea.x;
 								if (rightContact)
 								{
 									directionX = 1;
-									card.right.cardConnected = other;
-									other.left.cardConnected = card;
+									this.right.cardConnected = other;
+									other.left.cardConnected = this;
 								}
 								else
 								{
-									bool leftContact = !card.left.cardConnected && overlapY && other.right.Value == card.left.Value && Mathf.Abs(otherMaxX - minX) < this.cardManager.cardActiveArea.x;
+									bool leftContact = !this.left.cardConnected && overlapY && other.right.Value == this.left.Value && Mathf.Abs(otherMaxX - minX) < this.cardManager.cardActiveArea.x;
 									if (leftContact)
 									{
 										directionX = -1;
-										card.left.cardConnected = other;
-										other.right.cardConnected = card;
+										this.left.cardConnected = other;
+										other.right.cardConnected = this;
 									}
 									else
 									{
-										bool bottomContact = !card.bottom.cardConnected && overlapX && other.top.Value == card.bottom.Value && Mathf.Abs(otherMaxY - minY) < this.cardManager.cardActiveArea.y;
+										bool bottomContact = !this.bottom.cardConnected && overlapX && other.top.Value == this.bottom.Value && Mathf.Abs(otherMaxY - minY) < this.cardManager.cardActiveArea.y;
 										if (bottomContact)
 										{
 											directionY = -1;
-											card.bottom.cardConnected = other;
-											other.top.cardConnected = card;
+											this.bottom.cardConnected = other;
+											other.top.cardConnected = this;
 										}
 										else
 										{
-											bool topFree = !card.top.cardConnected;
+											bool topFree = !this.top.cardConnected;
 											if (topFree)
 											{
-												bool topContact = overlapX && other.bottom.Value == card.top.Value && Mathf.Abs(otherMinY - maxY) < this.cardManager.cardActiveArea.y;
+												bool topContact = overlapX && other.bottom.Value == this.top.Value && Mathf.Abs(otherMinY - maxY) < this.cardManager.cardActiveArea.y;
 												if (topContact)
 												{
 													directionY = 1;
-													card.top.cardConnected = other;
-													other.bottom.cardConnected = card;
+													this.top.cardConnected = other;
+													other.bottom.cardConnected = this;
 												}
 											}
 										}
@@ -234,7 +233,7 @@ public class Card : MonoBehaviour
 								if (connected)
 								{
 									other.freeSides--;
-									card.freeSides--;
+									this.freeSides--;
 									contactX = directionX;
 									contactY = directionY;
 									cardOtherContact = other;
