@@ -387,9 +387,9 @@ public class Card : MonoBehaviour
 	public GameObject blockPrefab;
 	public CardMesh cardMesh;
 	[HideInInspector]
-	public UnityEngine.Sprite[] font;
+	public Sprite[] font;
 	public CardNumber left, right, top, bottom;
-	public UnityEngine.SpriteRenderer cardShadow, cardShape, freeSidesSprite;
+	public SpriteRenderer cardShadow, cardShape, freeSidesSprite;
 	[HideInInspector]
 	public Vector3 motionVector;
 	[HideInInspector]
